@@ -3,9 +3,7 @@ using System.Runtime.CompilerServices;
 
 namespace Zio.FileSystems;
 
-/// <summary>
-/// Base class of an <see cref="IFileSystemAsync"/>: each method checks its paths, then calls its Impl method.
-/// </summary>
+/// <summary>Base class of a file system: each method checks its paths, then calls its Impl method.</summary>
 [DebuggerDisplay("{DebuggerDisplay(),nq}")]
 public abstract class FileSystemAsync : IFileSystemAsync
 {
@@ -15,7 +13,6 @@ public abstract class FileSystemAsync : IFileSystemAsync
     {
         await DisposeAsync(true).ConfigureAwait(false);
         IsDisposed = true;
-        GC.SuppressFinalize(this);
     }
 
     protected virtual ValueTask DisposeAsync(bool disposing) => default;
@@ -26,16 +23,7 @@ public abstract class FileSystemAsync : IFileSystemAsync
 
     private static UPath Check(UPath path, [CallerArgumentExpression(nameof(path))] string? name = null)
     {
-        if (path.IsNull)
-        {
-            throw new ArgumentNullException(name);
-        }
-
-        if (path.FullName.Length == 0)
-        {
-            throw new ArgumentException("The path is empty", name);
-        }
-
+        ArgumentException.ThrowIfNullOrEmpty(path.FullName, name);
         return path;
     }
 
@@ -54,7 +42,7 @@ public abstract class FileSystemAsync : IFileSystemAsync
     public ValueTask CopyFileAsync(UPath srcPath, UPath destPath, bool overwrite, CancellationToken cancellationToken = default) => CopyFileAsyncImpl(Check(srcPath), Check(destPath), overwrite, cancellationToken);
     protected abstract ValueTask CopyFileAsyncImpl(UPath srcPath, UPath destPath, bool overwrite, CancellationToken cancellationToken);
 
-    public ValueTask ReplaceFileAsync(UPath srcPath, UPath destPath, UPath destBackupPath, bool ignoreMetadataErrors, CancellationToken cancellationToken = default) => ReplaceFileAsyncImpl(Check(srcPath), Check(destPath), destBackupPath.IsNull ? destBackupPath : Check(destBackupPath), ignoreMetadataErrors, cancellationToken);
+    public ValueTask ReplaceFileAsync(UPath srcPath, UPath destPath, UPath destBackupPath, bool ignoreMetadataErrors, CancellationToken cancellationToken = default) => ReplaceFileAsyncImpl(Check(srcPath), Check(destPath), destBackupPath, ignoreMetadataErrors, cancellationToken);
     protected abstract ValueTask ReplaceFileAsyncImpl(UPath srcPath, UPath destPath, UPath destBackupPath, bool ignoreMetadataErrors, CancellationToken cancellationToken);
 
     public ValueTask<long> GetFileLengthAsync(UPath path, CancellationToken cancellationToken = default) => GetFileLengthAsyncImpl(Check(path), cancellationToken);
@@ -117,12 +105,7 @@ public abstract class FileSystemAsync : IFileSystemAsync
     public ValueTask<string> ConvertPathToInternalAsync(UPath path, CancellationToken cancellationToken = default) => ConvertPathToInternalAsyncImpl(Check(path), cancellationToken);
     protected abstract ValueTask<string> ConvertPathToInternalAsyncImpl(UPath path, CancellationToken cancellationToken);
 
-    public ValueTask<UPath> ConvertPathFromInternalAsync(string innerPath, CancellationToken cancellationToken = default)
-    {
-        ArgumentNullException.ThrowIfNull(innerPath);
-        return ConvertPathFromInternalAsyncImpl(innerPath, cancellationToken);
-    }
-
+    public ValueTask<UPath> ConvertPathFromInternalAsync(string innerPath, CancellationToken cancellationToken = default) => ConvertPathFromInternalAsyncImpl(innerPath ?? throw new ArgumentNullException(nameof(innerPath)), cancellationToken);
     protected abstract ValueTask<UPath> ConvertPathFromInternalAsyncImpl(string innerPath, CancellationToken cancellationToken);
 
     public ValueTask<(IFileSystemAsync FileSystem, UPath Path)> ResolvePathAsync(UPath path, CancellationToken cancellationToken = default) => ResolvePathAsyncImpl(Check(path), cancellationToken);

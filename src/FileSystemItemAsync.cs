@@ -1,6 +1,6 @@
 namespace Zio;
 
-/// <summary>An entry listed by <see cref="IFileSystemAsync.EnumerateItemsAsync"/>.</summary>
+/// <summary>An entry that a file system lists.</summary>
 public class FileSystemItemAsync
 {
     public UPath Path { get; set; }
@@ -9,7 +9,7 @@ public class FileSystemItemAsync
 /// <summary>Tells whether an enumerated item is kept.</summary>
 public delegate bool SearchPredicateAsync(FileSystemItemAsync item);
 
-/// <summary>Which entries <see cref="IFileSystemAsync.EnumeratePathsAsync"/> lists.</summary>
+/// <summary>Which entries a path enumeration lists.</summary>
 public enum SearchTarget
 {
     Both,

@@ -1,6 +1,6 @@
 namespace Zio;
 
-/// <summary>A path in a file system, held as its full name; <c>default</c> is the null path.</summary>
+/// <summary>A path held as its full name; <c>default</c> is the null path.</summary>
 public readonly record struct UPath(string FullName)
 {
     public bool IsNull => FullName is null;
