@@ -20,6 +20,7 @@ await using (var stream = await fs.OpenFileAsync("/a", FileMode.Create, FileAcce
     stream.Position = 0;
     Console.WriteLine($"write and read /a: {new StreamReader(stream).ReadToEnd()}, length {await fs.GetFileLengthAsync("/a")}, exists {await fs.FileExistsAsync("/a")}");
 }
+
 await fs.CopyFileAsync("/a", "/b", false);
 await fs.MoveFileAsync("/b", "/c");
 Console.WriteLine($"copy /a to /b, move to /c: {await fs.FileExistsAsync("/c")}");
